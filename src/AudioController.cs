@@ -95,7 +95,7 @@ public class AudioController : MonoBehaviour
         audioCurrent.Play();
 
         // Waits until the intro clip has played to its end before switching to the pattern clip.
-        yield return new WaitWhile(() => audioCurrent.time < audioCurrent.clip.length) ;
+        yield return new WaitWhile(() => audioCurrent.isPlaying) ;
 
         audioCurrent.clip = audioClips[controller.soundPlaying];
         audioCurrent.Play();

@@ -39,7 +39,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// At the clip's end a looping source starts over; any other stops there.
+        /// At the clip's end a looping source starts over; any other stops, and its time goes back to 0.
         /// </summary>
         internal void Advance(float deltaTime)
         {
@@ -51,10 +51,7 @@ namespace UnityEngine
             if (loop)
                 time %= clip.length;
             else
-            {
-                time = clip.length;
-                isPlaying = false;
-            }
+                Stop();
         }
     }
 
