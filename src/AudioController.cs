@@ -69,7 +69,7 @@ public class AudioController : MonoBehaviour
         pitchVariationSemitone = Mathf.RoundToInt(Random.value * (maxPitch - minPitch) + minPitch);
         // Starting the glide at the target means a new song begins at its pitch with no slide from
         // the previous value.
-        currentPitchVariation = (float)pitchVariationSemitone;
+        currentPitchVariation = pitchVariationSemitone;
 
         //set the song at the current pitch
         audioCurrent.pitch = Mathf.Pow(2, pitchVariationSemitone / 12f);
@@ -175,7 +175,7 @@ public class AudioController : MonoBehaviour
             pitchError = Mathf.Abs(currentPitchVariation);
 
             //Il pitch attuale si muove linearmente verso il target del pitch.
-            currentPitchVariation = Mathf.MoveTowards(currentPitchVariation, (float)pitchVariationSemitone, 1 / pitchChangeSteps);
+            currentPitchVariation = Mathf.MoveTowards(currentPitchVariation, pitchVariationSemitone, 1 / pitchChangeSteps);
 
             //Il pitch attuale viene passato alla variabile della funzione pitch utilizzando la formula dei semitoni.
             audioCurrent.pitch = Mathf.Pow(2, currentPitchVariation / 12);
